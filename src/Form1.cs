@@ -23,8 +23,8 @@ namespace ChangeThemeTest
         #region "Dll imports"
 
         /// <summary>
-        /// Passes the struct by reference so the shell can read and write it; every caller here
-        /// ignores the returned value.
+        /// Passes the struct by reference so the shell can read and write it; only GetTaskbarState
+        /// uses the returned value.
         /// </summary>
         [DllImport("shell32.dll")]
         static extern UInt32 SHAppBarMessage(UInt32 dwMessage, ref APPBARDATA pData);
@@ -118,6 +118,18 @@ namespace ChangeThemeTest
             msgData.hWnd = FindWindow("Shell_TrayWnd", null);
             msgData.lParam = (Int32)(option);
             SHAppBarMessage((UInt32)AppBarMessages.SetState, ref msgData);
+        }
+
+        /// <summary>
+        /// Uses the same setup as SetTaskbarState but sends GetState, and returns the taskbar's
+        /// current state flags.
+        /// </summary>
+        private static AppBarStates GetTaskbarState()
+        {
+            var msgData = new APPBARDATA();
+            msgData.cbSize = (UInt32)Marshal.SizeOf(msgData);
+            msgData.hWnd = FindWindow("Shell_TrayWnd", null);
+            return (AppBarStates)SHAppBarMessage((UInt32)AppBarMessages.GetState, ref msgData);
         }
 
         /// <summary>
@@ -330,10 +342,11 @@ namespace ChangeThemeTest
 
                 // Refreshes the Windows tray (System Tray or taskbar in some cases). 
                 // Made to prevent theme mismatch showing on taskbar buttons and notifications.
+                AppBarStates taskbarState = GetTaskbarState();
                 SetTaskbarState(AppBarStates.AutoHide | AppBarStates.AlwaysOnTop);
-                // Sending 3 and then 0 makes the taskbar change state twice, and it is left with
-                // None whatever state it had before the click.
-                SetTaskbarState(AppBarStates.None);
+                // Sends 3 and then the state read before, so the taskbar is left with the state it
+                // had before the click.
+                SetTaskbarState(taskbarState);
             }
         }
 
@@ -351,8 +364,9 @@ namespace ChangeThemeTest
 
                 // Refreshes the Windows tray (System Tray or taskbar in some cases). 
                 // Made to prevent theme mismatch showing on taskbar buttons and notifications.
+                AppBarStates taskbarState = GetTaskbarState();
                 SetTaskbarState(AppBarStates.AutoHide | AppBarStates.AlwaysOnTop);
-                SetTaskbarState(AppBarStates.None);
+                SetTaskbarState(taskbarState);
             }
         }
 

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -164,13 +165,19 @@ namespace ChangeThemeTest.Tests
         [InlineData("btn_light5", "aero.theme")]
         public void ApplyThemeThenToggleTaskbarState(string button, string file)
         {
+            // The user has set the taskbar to hide itself.
+            var setState = typeof(Form1).GetMethod("SetTaskbarState", BindingFlags.NonPublic | BindingFlags.Static);
+            setState.Invoke(null, new[] { Enum.ToObject(setState.GetParameters()[0].ParameterType, 1) });
+
             Click(button);
 
             Assert.Equal(new[]
             {
+                $"SHAppBarMessage 10 {Taskbar} 1",
                 "ThemeManager.ApplyTheme " + ThemePath(file),
+                $"SHAppBarMessage 4 {Taskbar} 0",
                 $"SHAppBarMessage 10 {Taskbar} 3",
-                $"SHAppBarMessage 10 {Taskbar} 0",
+                $"SHAppBarMessage 10 {Taskbar} 1",
             }, Log());
         }
 
