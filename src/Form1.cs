@@ -438,7 +438,7 @@ namespace ChangeThemeTest
             {
                 // When no process has this name the array is empty, and the loop below does
                 // nothing.
-                Process[] Taskbars = Process.GetProcessesByName("explorer.exe");
+                Process[] Taskbars = Process.GetProcessesByName("explorer");
 
                 if (Taskbars != null && Taskbars.Length > 0)
                 {
