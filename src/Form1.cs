@@ -478,8 +478,7 @@ namespace ChangeThemeTest
 
             // Send refresh notification to the Windows Tray so the icons smoothly appear
             IntPtr hwnd_tray = FindWindow("Shell_TrayWnd", null);
-            uint wm_settingchange2 = 0x1A;
-            SendNotifyMessage(hwnd_tray, wm_settingchange2, IntPtr.Zero, "TraySettings");
+            SendNotifyMessage(hwnd_tray, wm_settingchange, IntPtr.Zero, "TraySettings");
 
 
             // The handle is shown as a number. Each message box is modal, so RefreshTrayArea
