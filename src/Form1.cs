@@ -141,7 +141,7 @@ namespace ChangeThemeTest
             var msgData = new APPBARDATA();
             msgData.cbSize = (UInt32)Marshal.SizeOf(msgData);
             msgData.hWnd = FindWindow("Shell_TrayWnd", null);
-            msgData.lParam = (Int32)(option ? 1 : 0);
+            msgData.lParam = option ? 1 : 0;
             SHAppBarMessage((UInt32)AppBarMessages.Activate, ref msgData);
         }
 
